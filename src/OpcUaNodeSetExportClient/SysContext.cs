@@ -8,13 +8,13 @@ namespace ELREVIA.OpcUaNodeSetExportClient
     /// </summary>
     internal class SysContext : ISystemContext
     {
-        private NamespaceTable _namespaceUri;
+        private NamespaceTable _namespaceUris;
         private StringTable _serverUris;
         private TypeTable _typeTable;
 
         public SysContext(NamespaceTable namespaces, StringTable serverUris)
         {
-            _namespaceUri = namespaces;
+            _namespaceUris = namespaces;
             _serverUris = serverUris;
             _typeTable = new TypeTable(namespaces);
         }
@@ -45,7 +45,7 @@ namespace ELREVIA.OpcUaNodeSetExportClient
         {
             get
             {
-                return _namespaceUri;
+                return _namespaceUris;
             }
         }
 
